@@ -28,7 +28,7 @@ public class Gate : MonoBehaviour
 
 	public void CloseGate()
 	{
-		AudioSource.PlayClipAtPoint(gateOpenEffect, transform.position);
+		AudioSource.PlayClipAtPoint(gateCloseEffect, transform.position);
 
 		iTween.MoveTo(gateLeft, iTween.Hash("x", initialLeftPos, "time", 3f, "easetype", iTween.EaseType.easeInCubic, "oncomplete", "CloseGateComplete", "oncompletetarget", gameObject));
 		iTween.MoveTo(gateRight, iTween.Hash("x", initialRightPos, "time", 3f, "easetype", iTween.EaseType.easeInCubic));
@@ -36,7 +36,7 @@ public class Gate : MonoBehaviour
 	
 	public void CloseGateAndRetry()
 	{
-		AudioSource.PlayClipAtPoint(gateOpenEffect, transform.position);
+		AudioSource.PlayClipAtPoint(gateCloseEffect, transform.position);
 		
 		iTween.MoveTo(gateLeft, iTween.Hash("x", initialLeftPos, "time", 3f, "easetype", iTween.EaseType.easeInCubic, "oncomplete", "CloseGateAndRetryComplete", "oncompletetarget", gameObject));
 		iTween.MoveTo(gateRight, iTween.Hash("x", initialRightPos, "time", 3f, "easetype", iTween.EaseType.easeInCubic));

@@ -46,6 +46,8 @@ public class LevelSelectionManager : MonoBehaviour {
 	}
 
 	private void ShowUser(){
+		fbUserLabel.text = PlayerPrefsManager.GetString ("fbUserFirstName") + " " + PlayerPrefsManager.GetString ("fbUserLastName");
+		facebookButton.gameObject.SetActive (false);
 	}
 
 	private void BlockLevel(Button levelButton){

@@ -208,7 +208,8 @@ namespace UnityEngine {
 			Host.Quit();
 		}
 
-		// Runs one command; false for quit. A touch, a message or a key takes one frame.
+		// Runs one command; false for quit. A touch, a message or a key takes its frame and the next,
+		// so that a scene it loads has started.
 		public static bool Execute(string line) {
 			string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
 			if (words.Length > 0 && words[0] == "quit") {
@@ -221,13 +222,16 @@ namespace UnityEngine {
 				case "click":
 					Click(words[1]);
 					Host.Step();
+					Host.Step();
 					break;
 				case "send":
 					Find(words[1])?.SendMessage(words[2], words.Length > 3 ? words[3] : null);
 					Host.Step();
+					Host.Step();
 					break;
 				case "key":
 					Host.keys.Add(Enum.Parse<KeyCode>(words[1]));
+					Host.Step();
 					Host.Step();
 					break;
 				case "wait":
