@@ -276,10 +276,11 @@ namespace UnityEngine {
 			}
 		}
 
+		// The level, each text that can be seen and each button that can't be pressed.
 		private static void Show() {
 			Console.WriteLine("level " + Application.loadedLevelName);
 			foreach (GameObject go in Host.Scene()) {
-				foreach (Text text in go.components.OfType<Text>().Where(text => text.enabled)) {
+				foreach (Text text in go.components.OfType<Text>().Where(text => text.enabled && text.color.a > 0)) {
 					Console.WriteLine(PathOf(go) + ": " + text.text.Replace("\n", "\\n"));
 				}
 				if (go.components.OfType<Button>().Any(button => !button.interactable)) {
