@@ -214,10 +214,6 @@ namespace UnityEngine {
 		public static Vector2 operator +(Vector2 a, Vector2 b) {
 			return new Vector2(a.x + b.x, a.y + b.y);
 		}
-
-		public override string ToString() {
-			return "(" + x + ", " + y + ")";
-		}
 	}
 
 	public struct Vector3 {
