@@ -253,7 +253,7 @@ namespace UnityEngine {
 		private static System.Random random = new System.Random();
 
 		public static int Range(int min, int max) {
-			return min >= max ? min : random.Next(min, max);
+			return random.Next(min, max);
 		}
 
 		public static void InitState(int seed) {
