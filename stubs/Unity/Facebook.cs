@@ -16,20 +16,22 @@ public static class FB {
 	public static bool IsLoggedIn { get; private set; }
 	public static string UserId { get; private set; }
 
+	private static string profile;
+
 	public static void Init(Action onInitComplete) {
 		IsInitialized = true;
 		onInitComplete();
 	}
 
 	public static void Login(string scope, Action<FBResult> callback) {
-		string profile = Environment.GetEnvironmentVariable("FB_USER");
+		profile = Environment.GetEnvironmentVariable("FB_USER");
 		IsLoggedIn = !string.IsNullOrEmpty(profile);
 		UserId = IsLoggedIn ? Convert.ToString(((Dictionary<string, object>)MiniJSON.Json.Deserialize(profile))["id"]) : null;
 		callback(new FBResult { Text = profile, Error = IsLoggedIn ? null : "Login cancelled" });
 	}
 
 	public static void API(string query, Facebook.Unity.HttpMethod method, Action<FBResult> callback) {
-		callback(IsLoggedIn ? new FBResult { Text = Environment.GetEnvironmentVariable("FB_USER") } : new FBResult { Error = "Not signed in" });
+		callback(IsLoggedIn ? new FBResult { Text = profile } : new FBResult { Error = "Not signed in" });
 	}
 
 	public static void Feed(string toId, string link, string linkName, string linkCaption, string linkDescription,
