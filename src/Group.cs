@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 public class Group : MonoBehaviour 
@@ -141,6 +142,7 @@ public class Group : MonoBehaviour
 	{
 		Vector2 pos = grid.RoundVec2(GetComponent<RectTransform>().anchoredPosition);
 		RectTransform[] children = GetComponentsInChildren<RectTransform>();
+		List<Coin> coins = new List<Coin>();
 		
 		foreach (RectTransform child in children) 
 		{
@@ -166,13 +168,18 @@ public class Group : MonoBehaviour
 						if(grid.GetMatrix()[(int)matrixPos.x, (int)matrixPos.y].tag == "Coin")
 						{
 							Coin coin = grid.GetMatrix()[(int)matrixPos.x, (int)matrixPos.y].parent.GetComponent<Coin>();
-							coin.UpdateScoreAndDestroy();
+							coins.Add(coin);
 						}
 						else
 							return false;
 					}
 				}
 			}		
+		}
+		
+		foreach (Coin coin in coins)
+		{
+			coin.UpdateScoreAndDestroy();
 		}
 		
 		return true;
@@ -265,7 +272,7 @@ public class Group : MonoBehaviour
 	private void RotateRight()
 	{
 		actualRot -= 90;
-		actualRot = actualRot % 360;
+		actualRot = (actualRot + 360) % 360;
 		
 		transform.Rotate(0,0,-90);
 
@@ -297,6 +304,7 @@ public class Group : MonoBehaviour
 	private void CheckIfRowCompleted()
 	{
 		int complectedRow = 0;
+		List<int> completedRows = new List<int>();
 		
 		Vector2 pos = grid.RoundVec2(GetComponent<RectTransform>().anchoredPosition);
 		RectTransform[] children = GetComponentsInChildren<RectTransform>();
@@ -309,8 +317,9 @@ public class Group : MonoBehaviour
 			Vector2 matrixPos = grid.GetMatrixPosition(pos, blockPos, actualRot);
 			
 			int blockPosY = (int)grid.RoundVec2(matrixPos).y;
-			if(grid.IsRowFull(blockPosY))
+			if(grid.IsRowFull(blockPosY) && !completedRows.Contains(blockPosY))
 			{
+				completedRows.Add(blockPosY);
 				complectedRow++;
 				grid.FlashRow(blockPosY);
 			}

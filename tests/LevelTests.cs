@@ -14,10 +14,10 @@ public class LevelTests : GameTest {
 		grid = Find<TetrisGrid>();
 	}
 
-	// Parks blocks in every cell of the row but one column.
-	private void Park(int row, int freeColumn) {
+	// Parks blocks in every cell of the row but the free columns.
+	private void Park(int row, params int[] freeColumns) {
 		for (int x = 0; x < grid.w; x++) {
-			if (x != freeColumn) {
+			if (System.Array.IndexOf(freeColumns, x) < 0) {
 				grid.GetMatrix()[x, row] = (RectTransform)new GameObject("Parked").transform;
 			}
 		}
@@ -69,6 +69,14 @@ public class LevelTests : GameTest {
 		Play("click Down", "wait 1");
 		Assert.Contains("Canvas/Score: 425/1000", Play("show"));
 		Assert.Equal("Excellent(Clone)", Find<TextOveralyAnimator>().name);
+
+		// The Van turned flat lands on the crate in cell (4, 11) and fills row 12 with three blocks:
+		// one row, counted once.
+		StartLevel1();
+		Park(12, 3, 4, 5);
+		Play("click Rotate", "click Down", "wait 1");
+		Assert.Contains("Canvas/Score: 125/1000", Play("show"));
+		Assert.Equal("Good(Clone)", Find<TextOveralyAnimator>().name);
 	}
 
 	// While paused, the coin spawner goes on: the first coin vanishes untaken, the second (column 6,
@@ -86,6 +94,20 @@ public class LevelTests : GameTest {
 		Play("click Resume", "wait 1", "key RightArrow", "click Down", "wait 1");
 		Assert.True(second == null);
 		Assert.Contains("Canvas/Score: 75/1000", Play("show"));
+
+		// The Van's lowest block beside the second coin: a move right that the cell above the coin
+		// blocks takes no coin.
+		StartLevel1();
+		RectTransform van = (RectTransform)grid.GetCurrentGroup().transform;
+		Play("click Pause", "wait 17.5", "click Resume", "wait 5.2");
+		Assert.Equal(new Vector2(390, 702), van.anchoredPosition);
+		Coin coin = Find<Coin>();
+		Assert.Equal(new Vector2(468, 702), ((RectTransform)coin.transform).anchoredPosition);
+		grid.GetMatrix()[6, 10] = (RectTransform)new GameObject("Parked").transform;
+		Play("key RightArrow");
+		Assert.Equal(390f, van.anchoredPosition.x);
+		Assert.True(coin != null);
+		Assert.Contains("Canvas/Score: 0/1000", Play("show"));
 	}
 
 	// The level's score reached: each frame turns a second into 20 points, then the gate closes.
