@@ -28,7 +28,7 @@ public class RankingManager : MonoBehaviour {
 			string response = www.text;
 			Dictionary<string, object> jsonResp = Json.Deserialize(response) as Dictionary<string, object>;
 			
-			int code = Convert.ToInt32(jsonResp["code"]);
+			int code = jsonResp == null ? 0 : Convert.ToInt32(jsonResp["code"]);
 			if(code != 200){
 				loadingLabel.text = "Error loading rankings!\nRetry later..";
 			}else{
