@@ -331,11 +331,11 @@ public class Group : MonoBehaviour
 			GameObject overlay;
 			int rewardMultiplier;
 			if(complectedRow == 1){
-				overlay = (GameObject)Instantiate(grid.goodOverlay);
+				overlay = Instantiate(grid.goodOverlay);
 				rewardMultiplier = 1;
 			}
 			else{
-				overlay = (GameObject)Instantiate(grid.excellentOverlay);
+				overlay = Instantiate(grid.excellentOverlay);
 				rewardMultiplier = 2;
 			}
 			

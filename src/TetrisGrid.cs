@@ -153,7 +153,7 @@ public class TetrisGrid : MonoBehaviour {
 	}
 
 	public void FlashRow(int y){
-		GameObject flashCopy = Instantiate (flash) as GameObject;
+		GameObject flashCopy = Instantiate (flash);
 		flashCopy.transform.SetParent (this.transform, false);
 		RectTransform rect = flashCopy.GetComponent<RectTransform> ();
 		// Centres the flash on the row. With blockSize 78, row 2 sits at 2*78 + 39 = 195.
