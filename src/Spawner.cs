@@ -15,7 +15,7 @@ public class Spawner : MonoBehaviour {
 	  for(int i = 0; i < maxNumberOfObstacles; i++)
 	  {
 		  int index = Random.Range(0,obstacles.Length);
-		  GameObject obstacle = Instantiate(obstacles[index]);
+		  Instantiate(obstacles[index]);
 	  }
 	}
 
