@@ -303,7 +303,6 @@ public class Group : MonoBehaviour
 
 	private void CheckIfRowCompleted()
 	{
-		int complectedRow = 0;
 		List<int> completedRows = new List<int>();
 		
 		Vector2 pos = grid.RoundVec2(GetComponent<RectTransform>().anchoredPosition);
@@ -320,17 +319,16 @@ public class Group : MonoBehaviour
 			if(grid.IsRowFull(blockPosY) && !completedRows.Contains(blockPosY))
 			{
 				completedRows.Add(blockPosY);
-				complectedRow++;
 				grid.FlashRow(blockPosY);
 			}
 			
 		}
 		
-		if(complectedRow > 0)
+		if(completedRows.Count > 0)
 		{
 			GameObject overlay;
 			int rewardMultiplier;
-			if(complectedRow == 1){
+			if(completedRows.Count == 1){
 				overlay = Instantiate(grid.goodOverlay);
 				rewardMultiplier = 1;
 			}
@@ -342,7 +340,7 @@ public class Group : MonoBehaviour
 			overlay.transform.SetParent(grid.canvasUI.transform, false);
 			
 			ScoreManager scoreMng = FindObjectOfType<ScoreManager>();
-			scoreMng.UpdateScore((complectedRow * 100) * rewardMultiplier);
+			scoreMng.UpdateScore((completedRows.Count * 100) * rewardMultiplier);
 		}
 	}
 }
